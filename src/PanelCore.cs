@@ -110,7 +110,7 @@ public abstract class PanelCore : MonoBehaviour
         }
     }
 
-    public virtual void ClosePanel(MyButton myButton)
+    public virtual void ClosePanel(MyButton myButton = null)
     {
         Panel_BG.Hide();
         if (StartClose != null)

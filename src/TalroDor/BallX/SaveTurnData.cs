@@ -13,6 +13,8 @@ namespace TalroDor.BallX
 	    {
 	    }
 
+		public static void Save() { Save("SaveTurnData_ID"); }
+
 		public static void Save(string name)
 	    {
 	        string txt = string.Empty;

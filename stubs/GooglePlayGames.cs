@@ -1,0 +1,40 @@
+// Stand-in for the Google Play Games plug-in (GooglePlayGames, GooglePlayGames.BasicApi): the
+// configuration and activation calls. Play Games is not on this machine, so signing in through
+// Social.localUser never succeeds (see UnityEngine/Social.cs).
+namespace GooglePlayGames.BasicApi
+{
+    public struct PlayGamesClientConfiguration
+    {
+        public class Builder
+        {
+            public PlayGamesClientConfiguration Build() => new PlayGamesClientConfiguration();
+        }
+    }
+}
+
+namespace GooglePlayGames
+{
+    using GooglePlayGames.BasicApi;
+
+    public class PlayGamesPlatform
+    {
+        static PlayGamesPlatform instance;
+        static PlayGamesClientConfiguration configuration;
+
+        PlayGamesPlatform() { }
+
+        public static bool DebugLogEnabled { get; set; }
+
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration)
+        {
+            PlayGamesPlatform.configuration = configuration;
+        }
+
+        /// <summary>Makes Play Games the active social platform and returns it.</summary>
+        public static PlayGamesPlatform Activate()
+        {
+            if (instance == null) instance = new PlayGamesPlatform();
+            return instance;
+        }
+    }
+}
