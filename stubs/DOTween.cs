@@ -166,6 +166,7 @@ namespace DG.Tweening
             TweenManager.Remove(t);
             t.alive = true;
             t.inSequence = true;
+            if (t.loops < 0) t.loops = 1;     // as DOTween: a nested tween cannot loop forever
             slots.Add(new Slot { tween = t, at = at });
             lastInsertTime = at;
             duration = Math.Max(duration, at + Span(t));

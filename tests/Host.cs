@@ -1,0 +1,51 @@
+/*
+ * Runs the host example as a player does: a fresh process on its own data folder, fed commands on
+ * standard input, its output read back. A second Run on the same folder is a restart of the game.
+ */
+global using Xunit;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Host
+{
+    public readonly string Data = Path.Combine(Path.GetTempPath(), "bricks-" + Guid.NewGuid().ToString("N"));
+
+    public string Run(params string[] commands)
+    {
+        var start = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
+        start.ArgumentList.Add("--data");
+        start.ArgumentList.Add(Data);
+        using var process = Process.Start(start);
+        process.StandardInput.Write(string.Join("\n", commands) + "\n");
+        process.StandardInput.Close();
+        string output = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        Assert.DoesNotContain("[error]", output);
+        return output;
+    }
+
+    /// <summary>The text shown by the last `show` at the object whose path ends in NAME.</summary>
+    public static string Shown(string output, string name)
+    {
+        return Shows(output, name).LastOrDefault();
+    }
+
+    public static List<string> Shows(string output, string name)
+    {
+        return Regex.Matches(output, @"^\S*/" + Regex.Escape(name) + @" @-?\d+,-?\d+: (.*)$", RegexOptions.Multiline)
+            .Select(m => m.Groups[1].Value.TrimEnd('\r')).ToList();
+    }
+}
