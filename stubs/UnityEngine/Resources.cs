@@ -159,7 +159,8 @@ namespace UnityEngine
             foreach (var prop in json.EnumerateObject())
             {
                 if (prop.Name == "type" && target is Component) continue;
-                var field = Serial.Field(type, prop.Name);
+                // "type" names a component's class, so a component's own field "type" is written "type_".
+                var field = Serial.Field(type, prop.Name == "type_" && target is Component ? "type" : prop.Name);
                 if (field != null)
                 {
                     if (Convert(prop.Value, field.FieldType, host, out var value)) field.SetValue(target, value);
