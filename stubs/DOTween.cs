@@ -40,7 +40,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, InBack, OutBack, OutElastic, OutCubic, OutBounce }
+    public enum Ease { OutQuad, InBack, OutBack, OutElastic, OutCubic, OutBounce }
     public enum LoopType { Restart, Yoyo }
     public enum RotateMode { Fast }
     public enum LogBehaviour { Default, Verbose, ErrorsOnly }
@@ -55,7 +55,7 @@ namespace DG.Tweening
         internal float delay;
         internal int loops = 1;               // -1: infinite
         internal LoopType loopType = LoopType.Restart;
-        internal Ease ease = Ease.Linear;
+        internal Ease ease = Ease.OutQuad;
         internal bool relative;
         internal bool unscaled;
         internal TweenCallback onStart, onComplete;
@@ -287,7 +287,7 @@ namespace DG.Tweening
                     t -= 2.625f / 2.75f;
                     return 7.5625f * t * t + 0.984375f;
                 default:
-                    return t;
+                    return t * (2f - t);
             }
         }
     }

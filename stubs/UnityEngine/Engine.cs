@@ -63,15 +63,7 @@ namespace UnityEngine
             Time.BeginFrame();
             ApplyPointer();
 
-            foreach (var b in Behaviours())
-            {
-                if (b.started || !b.awoken || !b.isActiveAndEnabled) continue;
-                b.started = true;
-                var start = Reflect.Method(b.GetType(), "Start", 0);
-                if (start == null) continue;
-                var result = Call(b, start, null);
-                if (result is IEnumerator routine) StartCoroutine(b, routine, null);
-            }
+            RunStarts(false);
 
             Time.fixedAccumulator += Time.deltaTime;
             while (Time.fixedAccumulator >= Time.fixedDeltaTime - 1e-6 && Time.fixedDeltaTime > 0)
@@ -86,9 +78,25 @@ namespace UnityEngine
             ResumeCoroutines(false);
             RunInvokes();
             RaiseFrameUpdate();
+            RunStarts(true);
             Broadcast("LateUpdate");
             ResumeCoroutines(true);
             ProcessDestroys();
+        }
+
+        // Start runs before a behaviour's first Update, and again before LateUpdate for those
+        // switched on during the frame.
+        static void RunStarts(bool lateInFrame)
+        {
+            foreach (var b in Behaviours())
+            {
+                if (b.started || !b.awoken || !b.isActiveAndEnabled || (!lateInFrame && SwitchedOnByInput(b))) continue;
+                b.started = true;
+                var start = Reflect.Method(b.GetType(), "Start", 0);
+                if (start == null) continue;
+                var result = Call(b, start, null);
+                if (result is IEnumerator routine) StartCoroutine(b, routine, null);
+            }
         }
 
         public static void Reset()
@@ -136,6 +144,7 @@ namespace UnityEngine
             if (pointer.Count == 0) return;
             var (kind, pos) = pointer.Dequeue();
             Input.position = pos;
+            dispatching = true;
             if (kind == 0 && !Input.held)
             {
                 Input.held = Input.down = true;
@@ -147,7 +156,13 @@ namespace UnityEngine
                 Input.up = true;
                 EventSystem.PointerRelease(pos);
             }
+            dispatching = false;
         }
+
+        // A behaviour switched on by a pointer event gets its first Start and Update on the next
+        // frame, as the EventSystem runs inside Unity's update phase.
+        static bool dispatching;
+        static bool SwitchedOnByInput(Behaviour b) => b.inputFrame == Time.frameCount;
 
         // ---- scene walk and lifecycle ----
 
@@ -184,7 +199,7 @@ namespace UnityEngine
         {
             foreach (var b in Behaviours())
             {
-                if (!b.started || !b.isActiveAndEnabled) continue;
+                if (!b.started || !b.isActiveAndEnabled || SwitchedOnByInput(b)) continue;
                 var method = Reflect.Method(b.GetType(), message, 0);
                 if (method != null) Call(b, method, null);
             }
@@ -248,6 +263,7 @@ namespace UnityEngine
             if (wanted && !b.enabledCalled)
             {
                 b.enabledCalled = true;
+                if (dispatching) b.inputFrame = Time.frameCount;
                 Message(b, "OnEnable");
             }
             else if (!wanted && b.enabledCalled)
