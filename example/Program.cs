@@ -117,14 +117,15 @@ public static class Program
         }
     }
 
-    /// <summary>Each active object with a non-empty Text, as "path @x,y: text".</summary>
+    /// <summary>Each active object with a non-empty Text, as "path @x,y: text"; one shrunk to nothing is not seen.</summary>
     public static List<string> Show()
     {
         var lines = new List<string>();
         foreach (GameObject obj in ActiveObjects())
         {
             Text text = obj.GetComponent<Text>();
-            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+            Vector3 scale = obj.transform.lossyScale;
+            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text) && scale.x != 0 && scale.y != 0)
             {
                 Vector3 p = obj.transform.position;
                 lines.Add(string.Format(CultureInfo.InvariantCulture, "{0} @{1:0},{2:0}: {3}",

@@ -238,7 +238,7 @@ namespace UnityEngine
             set => localRot = parentTransform is null ? value : parentTransform.rotation.inverse * value;
         }
 
-        internal Vector3 lossyScale =>
+        public Vector3 lossyScale =>
             parentTransform is null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl);
 
         internal Vector3 TransformPoint(Vector3 p)
