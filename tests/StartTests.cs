@@ -23,7 +23,8 @@ public class StartTests
     {
         string output = new Host().Run("wait 1", "tap _confirmButtonImg", "wait 2", "show");
         Assert.NotEmpty(Host.Shows(output, "Square(Clone)/image/leftText"));
-        Assert.All(Host.Shows(output, "Square(Clone)/image/leftText"), number => Assert.Equal("1", number));
+        // Turn 1's bricks carry 1, or twice that where BlockRate doubles them.
+        Assert.All(Host.Shows(output, "Square(Clone)/image/leftText"), number => Assert.Contains(number, new[] { "1", "2" }));
         Assert.Equal("0", Host.Shown(output, "currentScoreTxt"));
         Assert.Equal("0", Host.Shown(output, "bestScoreTxt"));
         Assert.Equal("0", Host.Shown(output, "goldNum"));
