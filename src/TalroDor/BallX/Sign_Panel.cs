@@ -92,6 +92,7 @@ namespace TalroDor.BallX
             {
                 return;
             }
+            Manager_Sign.Sign(null);
 
             // Day counts past the last cell reuse the last reward; for example, with 7 cells a
             // count of 9 uses dataList[6].
