@@ -127,7 +127,6 @@ namespace UnityEngine
         sealed class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -162,7 +161,6 @@ namespace UnityEngine
 
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Data.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue) => Data.floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Data.strings.TryGetValue(key, out var v) ? v : defaultValue;
 
@@ -172,33 +170,16 @@ namespace UnityEngine
             Data.ints[key] = value;
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            DeleteKey(key);
-            Data.floats[key] = value;
-        }
-
         public static void SetString(string key, string value)
         {
             DeleteKey(key);
             Data.strings[key] = value ?? "";
         }
 
-        public static bool HasKey(string key) =>
-            Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
-
         public static void DeleteKey(string key)
         {
             Data.ints.Remove(key);
-            Data.floats.Remove(key);
             Data.strings.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            Data.ints.Clear();
-            Data.floats.Clear();
-            Data.strings.Clear();
         }
 
         public static void Save()

@@ -135,35 +135,6 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
         }
 
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                const double deg = 180.0 / Math.PI;
-                double sinX = Math.Clamp(2.0 * (w * x - y * z), -1.0, 1.0);
-                double ex = Math.Asin(sinX), ey, ez;
-                if (Math.Abs(sinX) < 0.99999)
-                {
-                    ey = Math.Atan2(2.0 * (x * z + w * y), 1.0 - 2.0 * (x * x + y * y));
-                    ez = Math.Atan2(2.0 * (x * y + w * z), 1.0 - 2.0 * (x * x + z * z));
-                }
-                else
-                {
-                    ey = Math.Atan2(-2.0 * (x * z - w * y), 1.0 - 2.0 * (y * y + z * z));
-                    ez = 0;
-                }
-                return new Vector3(Wrap(ex * deg), Wrap(ey * deg), Wrap(ez * deg));
-            }
-        }
-
-        static float Wrap(double angle)
-        {
-            double a = angle % 360.0;
-            if (a < 0) a += 360.0;
-            if (a > 359.9999) a = 0;
-            return (float)a;
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
             a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
@@ -224,8 +195,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random();
-
-        public static void InitState(int seed) => rng = new System.Random(seed);
 
         public static int Range(int minInclusive, int maxExclusive)
         {
