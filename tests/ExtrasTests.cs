@@ -37,17 +37,14 @@ public class ExtrasTests
     /// <summary>A host whose data folder already holds these PlayerPrefs (an int or a string each).</summary>
     static Host Prepared(params (string key, object value)[] prefs)
     {
-        var host = new Host();
-        Directory.CreateDirectory(host.Data);
-        var ints = prefs.Where(p => p.value is int).ToDictionary(p => p.key, p => p.value);
-        var strings = prefs.Where(p => p.value is string).ToDictionary(p => p.key, p => p.value);
-        File.WriteAllText(Path.Combine(host.Data, "prefs.json"), JsonSerializer.Serialize(new { ints, floats = new { }, strings }));
-        return host;
+        string Members(System.Type type) => JsonSerializer.Serialize(prefs.Where(p => p.value.GetType() == type)
+            .ToDictionary(p => p.key, p => p.value)).Trim('{', '}');
+        return Host.WithPrefs(Members(typeof(int)), Members(typeof(string)));
     }
 
     static string Pref(Host host, string key)
     {
-        JsonElement root = JsonDocument.Parse(File.ReadAllText(Path.Combine(host.Data, "prefs.json"))).RootElement;
+        JsonElement root = JsonDocument.Parse(host.Prefs).RootElement;
         foreach (string kind in new[] { "ints", "strings" })
         {
             if (root.GetProperty(kind).TryGetProperty(key, out JsonElement value))

@@ -17,6 +17,18 @@ public sealed class Host
 {
     public readonly string Data = Path.Combine(Path.GetTempPath(), "bricks-" + Guid.NewGuid().ToString("N"));
 
+    /// <summary>A host whose data folder already holds PlayerPrefs: the members of "ints" and of "strings", as JSON.</summary>
+    public static Host WithPrefs(string ints, string strings = "")
+    {
+        var host = new Host();
+        Directory.CreateDirectory(host.Data);
+        File.WriteAllText(Path.Combine(host.Data, "prefs.json"), "{\"ints\":{" + ints + "},\"strings\":{" + strings + "}}");
+        return host;
+    }
+
+    /// <summary>The PlayerPrefs file as the game last saved it.</summary>
+    public string Prefs => File.ReadAllText(Path.Combine(Data, "prefs.json"));
+
     public string Run(params string[] commands)
     {
         var start = new ProcessStartInfo("dotnet")

@@ -16,11 +16,7 @@ public class RoundTests
     /// <summary>A host whose saved turn is HEAD ("turn-balls-removeWarning-score-watchTimes-kill3") with these cells.</summary>
     static Host Saved(string head, string cells, string ints = "")
     {
-        var host = new Host();
-        Directory.CreateDirectory(host.Data);
-        File.WriteAllText(Path.Combine(host.Data, "prefs.json"), "{\"ints\":{" + ints + "},\"floats\":{},\"strings\":{\"SaveTurnData_ID\":\""
-            + head + "@" + cells + "small|102.9\"}}");
-        return host;
+        return Host.WithPrefs(ints, "\"SaveTurnData_ID\":\"" + head + "@" + cells + "small|102.9\"");
     }
 
     /// <summary>A saved cell; row 0 is the top row (y 1033 on screen), each row below 720/7 lower.</summary>
@@ -36,9 +32,7 @@ public class RoundTests
 
     static string[] Samples(int count, double every) => Enumerable.Repeat(new[] { "wait " + every, "show" }, count).SelectMany(c => c).ToArray();
 
-    static string Prefs(Host host) => File.ReadAllText(Path.Combine(host.Data, "prefs.json"));
-
-    static string SavedTurn(Host host) => Regex.Match(Prefs(host), "\"SaveTurnData_ID\": \"([^\"]*)").Groups[1].Value;
+    static string SavedTurn(Host host) => Regex.Match(host.Prefs, "\"SaveTurnData_ID\": \"([^\"]*)").Groups[1].Value;
 
     /// <summary>Every brick number shown, in order, as "x,y: n".</summary>
     static List<string> Bricks(string output) => Regex.Matches(output, @"leftText @(\d+,\d+: \d+)").Select(m => m.Groups[1].Value).ToList();
@@ -94,10 +88,10 @@ public class RoundTests
         Host host = Saved("1-0-2-0-3-1", Cell(1, 0, "brick", 2), "\"BEST_SCORE\":1");
         string output = host.Run(With(Play, Shoot(700, 600), Samples(30, 0.1), new[] { "wait 5", "show" }));
         Assert.Equal(new[] { "154,1033: 2", "154,1033: 1" }, Bricks(output).Where(b => b.StartsWith("154,1033")).Distinct());
-        Assert.DoesNotContain("#154.3#0.0#", Prefs(host));
+        Assert.DoesNotContain("#154.3#0.0#", host.Prefs);
         Assert.Equal("2", Host.Shown(output, "currentScoreTxt"));
         Assert.Equal("2", Host.Shown(output, "bestScoreTxt"));
-        Assert.Contains("\"BEST_SCORE\": 2", Prefs(host));
+        Assert.Contains("\"BEST_SCORE\": 2", host.Prefs);
     }
 
     [Fact]
@@ -107,10 +101,10 @@ public class RoundTests
         string output = host.Run(With(Play, Shoot(361, 1033), new[] { "wait 1.5", "show", "wait 5", "show" }));
         Assert.Equal(new[] { "X0", "X2" }, Host.Shows(output, "_ballNumber"));
         Assert.Equal(new[] { "5", "5" }, Host.Shows(output, "goldNum"));
-        Assert.Contains("0#51.4#0.0#", Prefs(host));
-        Assert.DoesNotContain("#360.0#0.0#addBall", Prefs(host));
-        Assert.DoesNotContain("#360.0#-102.9#coin", Prefs(host));
-        Assert.Contains("\"COINS\": 5", Prefs(host));
+        Assert.Contains("0#51.4#0.0#", host.Prefs);
+        Assert.DoesNotContain("#360.0#0.0#addBall", host.Prefs);
+        Assert.DoesNotContain("#360.0#-102.9#coin", host.Prefs);
+        Assert.Contains("\"COINS\": 5", host.Prefs);
     }
 
     [Fact]
@@ -165,7 +159,7 @@ public class RoundTests
         Assert.Equal(new[] { "40", "43", "0" }, Host.Shows(output, "currentScoreTxt"));
         Assert.Equal(new[] { "257,724: 33", "257,621: 30" }, Bricks(output).Where(b => b.StartsWith("257,724") || b.StartsWith("257,621")));
         Assert.Equal("X1", Host.Shown(output, "_ballNumber"));
-        Assert.Contains("\"SaveTurnData_ID\": \"\"", Prefs(host));
+        Assert.Contains("\"SaveTurnData_ID\": \"\"", host.Prefs);
     }
 
     [Fact]
@@ -203,7 +197,7 @@ public class RoundTests
         Assert.Equal("9", Host.Shown(output, "bestScoreTxt"));
         Assert.Equal("2", Host.Shown(output, "Panel_GameOver/_currentTxt"));
         Assert.Equal("9", Host.Shown(output, "Panel_GameOver/_bestTxt"));
-        Assert.Contains("\"BEST_SCORE\": 9", Prefs(host));
+        Assert.Contains("\"BEST_SCORE\": 9", host.Prefs);
     }
 
     [Fact]

@@ -15,24 +15,16 @@ public class ShopTests
     static readonly string[] Shop = { "wait 1", "tap _shopButtonImg", "wait 1" };
     static readonly string[] Watch = { "tap _cellList0/_buyBtn", "wait 0.3" };
 
-    static Host With(string ints, string strings = "")
-    {
-        var host = new Host();
-        Directory.CreateDirectory(host.Data);
-        File.WriteAllText(Path.Combine(host.Data, "prefs.json"), "{\"ints\":{" + ints + "},\"floats\":{},\"strings\":{" + strings + "}}");
-        return host;
-    }
-
     static int Pref(Host host, string key)
     {
-        using var doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(host.Data, "prefs.json")));
+        using var doc = JsonDocument.Parse(host.Prefs);
         return doc.RootElement.GetProperty("ints").TryGetProperty(key, out var v) ? v.GetInt32() : 0;
     }
 
     [Fact]
     public void ShopOpensOnTheSkinTabFromHomeGameAndGameOverAndItsTabsSwitchPages()
     {
-        var host = With("\"COINS\":42", Losing);
+        var host = Host.WithPrefs("\"COINS\":42", Losing);
         string o = host.Run([.. Shop, "show", "tap _tableBtnList1", "show", "tap _tableBtnList2", "show",
             "tap _tableBtnList3", "show", "tap _tableBtnList4", "show", "tap Panel_Shop/closeButton_active", "wait 1", "show",
             "tap _confirmButtonImg", "wait 2", "tap shopBtn", "wait 1", "show", "tap _tableBtnList1",
@@ -50,7 +42,7 @@ public class ShopTests
     [Fact]
     public void SkinIsBoughtWithDiamondsEquippedForTheNextRoundAndUnequippedAfterARestart()
     {
-        var host = With("\"COINS\":100");
+        var host = Host.WithPrefs("\"COINS\":100");
         string o = host.Run([.. Shop, "show", "tap _itemList1/_buyBtn", "show", "tap _tableBtnList0", "tap _itemList0/_buyBtn",
             "wait 0.3", "show", "tap _itemList0/_equipBtn", "tap Panel_Shop/closeButton_active", "wait 1",
             "tap _confirmButtonImg", "wait 1", "show"]);
@@ -73,7 +65,7 @@ public class ShopTests
     [Fact]
     public void AccessoryIsBoughtEquippedAndUnequippedAndTooFewDiamondsSaySo()
     {
-        var host = With("\"COINS\":150");
+        var host = Host.WithPrefs("\"COINS\":150");
         string o = host.Run([.. Shop, "tap _tableBtnList2", "tap _chirstmasItemList0/_buyBtn", "wait 0.3", "show",
             "tap _chirstmasItemList0/_equipBtn", "show"]);
         Assert.Equal("X50", Host.Shown(o, "Panel_Shop/_goldNum"));
@@ -104,7 +96,7 @@ public class ShopTests
     [Fact]
     public void FunctionItemsGiveBombsForDiamondsOrAVideoAndNoAdsIsRefused()
     {
-        var host = With("\"COINS\":40");
+        var host = Host.WithPrefs("\"COINS\":40");
         string o = host.Run("wait 1", "tap _confirmButtonImg", "wait 1", "tap shopBtn", "wait 1", "tap _tableBtnList3",
             "tap FunctionItem_package_1/buyBtn", "wait 0.3", "show", "tap FunctionItem_bomb/buyBtn", "wait 0.5", "show",
             "tap FunctionItem_package_1/buyBtn", "show", "tap _tableBtnList3", "tap FunctionItem_noAds/buyBtn", "wait 0.5", "show");
@@ -159,7 +151,7 @@ public class ShopTests
     [Fact]
     public void ShareHandsTheLinkToFacebookAndMoreGamesAsksForItsAd()
     {
-        var host = With("", Losing);
+        var host = Host.WithPrefs("", Losing);
         string o = host.Run(["wait 1", "tap _moreButtonImg", "wait 0.2", .. Lose, "tap _shareButtonImg", "wait 0.5"]);
         Assert.Contains("[activity] ShowAds(, 5, )", o);
         Assert.Contains("[facebook] share https://share.example/game-page", o);
@@ -168,7 +160,7 @@ public class ShopTests
     [Fact]
     public void WatchCountSpentOnAnEarlierDayIsRefilled()
     {
-        var host = With("\"SHOP_GOLD_TIMES\":0", "\"LAST_LOGIN\":\"" + DateTime.Now.AddDays(-2).ToString("yyyy-M-d") + "\"");
+        var host = Host.WithPrefs("\"SHOP_GOLD_TIMES\":0", "\"LAST_LOGIN\":\"" + DateTime.Now.AddDays(-2).ToString("yyyy-M-d") + "\"");
         string o = host.Run([.. Shop, "tap _tableBtnList1", "show", .. Watch, "show"]);
         Assert.Equal(["FREE x5", "FREE x4"], Host.Shows(o, "_cellList0/_buyBtn/_costTXT"));
     }
@@ -179,10 +171,10 @@ public class ShopTests
         static string Saved(int days, bool signed) =>
             "\"ID_Sign_[2018-1-11]\":\"" + DateTime.Now.AddDays(-days).AddMinutes(-5).ToString("s") + "|0|" + signed + "\"";
         string[] sign = { "wait 1", "tap _signButtonImg", "wait 1", "tap _signBtns", "wait 0.3" };
-        var secondDay = With("", Saved(1, false));
+        var secondDay = Host.WithPrefs("", Saved(1, false));
         secondDay.Run(sign);
         Assert.Equal(20, Pref(secondDay, "COINS"));
-        var gap = With("", Saved(3, true));
+        var gap = Host.WithPrefs("", Saved(3, true));
         gap.Run(sign);
         Assert.Equal(10, Pref(gap, "COINS"));
     }
@@ -190,7 +182,7 @@ public class ShopTests
     [Fact]
     public void EquippingASecondSkinUnequipsTheFirstAndDropsItsBonus()
     {
-        var host = With("\"COINS\":300");
+        var host = Host.WithPrefs("\"COINS\":300");
         string o = host.Run([.. Shop, "tap _itemList0/_buyBtn", "tap _itemList1/_buyBtn", "tap _itemList0/_equipBtn",
             "tap _itemList1/_equipBtn", "show", "tap Panel_Shop/closeButton_active", "wait 1", "tap _confirmButtonImg", "wait 1", "show"]);
         Assert.Equal("EQUIP", Host.Shown(o, "_itemList0/_equipBtn/m_equipText"));
@@ -202,7 +194,7 @@ public class ShopTests
     [Fact]
     public void WhatWasPaidForStaysAndHidesItsOffers()
     {
-        var host = With("\"NOADS_ID\":1,\"Model_GiftCell_save_ID_gift_7\":1", Losing);
+        var host = Host.WithPrefs("\"NOADS_ID\":1,\"Model_GiftCell_save_ID_gift_7\":1", Losing);
         string o = host.Run([.. Shop, "tap _tableBtnList3", "show", "tap _tableBtnList4", "show",
             "tap Panel_Shop/closeButton_active", "wait 1", .. Lose, "show"]);
         Assert.Contains("ShowAds(, 18, true)", o);
