@@ -180,7 +180,7 @@ namespace DG.Tweening
         /// order when going back (Yoyo), so that the latest tween on a property wins.</summary>
         internal override void Goto(float position)
         {
-            float pos = duration <= 0f ? 0f : Eased(position) * duration;
+            float pos = duration <= 0f ? 0f : position;   // a sequence runs on linear time
             bool backward = pos < lastPos;
             lastPos = pos;
             for (int i = 0; i < slots.Count; i++)
@@ -302,13 +302,8 @@ namespace DG.Tweening
             return new InitSettings();
         }
 
-        public static TweenerCore<Vector3, Vector3, VectorOptions> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
-        {
-            Vector3 from = default, to = default;
-            return new TweenerCore<Vector3, Vector3, VectorOptions>(null, duration,
-                rel => { from = getter(); to = rel ? from + endValue : endValue; },
-                e => setter(Tweening.Lerp(from, to, e)));
-        }
+        public static TweenerCore<Vector3, Vector3, VectorOptions> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) =>
+            Tweening.Vector3Tween(null, duration, () => getter(), v => setter(v), endValue, false);
 
         public static Sequence Sequence() => new Sequence();
     }
@@ -353,12 +348,12 @@ namespace DG.Tweening
                 e => set(Snap(Lerp(from, to, e), snapping)));
         }
 
-        /// <summary>A tween of one component (axis 0 x, 1 y, 2 z) of a Vector3 property; the other components stay as they are.</summary>
-        internal static TweenerCore<Vector3, Vector3, VectorOptions> AxisTween(UnityEngine.Object target, float duration,
+        /// <summary>A tween of one component (axis 0 x, 1 y, 2 z) of a Vector3 (or Vector2, T) property; the other components stay as they are.</summary>
+        internal static TweenerCore<T, T, VectorOptions> AxisTween<T>(UnityEngine.Object target, float duration,
             Func<Vector3> get, Action<Vector3> set, int axis, float endValue, bool snapping)
         {
             float from = 0f, to = 0f;
-            return new TweenerCore<Vector3, Vector3, VectorOptions>(target, duration,
+            return new TweenerCore<T, T, VectorOptions>(target, duration,
                 rel => { from = Axis(get(), axis); to = rel ? from + endValue : endValue; },
                 e => set(WithAxis(get(), axis, Snap(Lerp(from, to, e), snapping))));
         }
@@ -378,16 +373,16 @@ namespace DG.Tweening
             Tweening.Vector3Tween(target, duration, () => target.position, v => target.position = v, endValue, snapping);
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Tweening.AxisTween(target, duration, () => target.position, v => target.position = v, 0, endValue, snapping);
+            Tweening.AxisTween<Vector3>(target, duration, () => target.position, v => target.position = v, 0, endValue, snapping);
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Tweening.AxisTween(target, duration, () => target.position, v => target.position = v, 1, endValue, snapping);
+            Tweening.AxisTween<Vector3>(target, duration, () => target.position, v => target.position = v, 1, endValue, snapping);
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
             Tweening.Vector3Tween(target, duration, () => target.localPosition, v => target.localPosition = v, endValue, snapping);
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Tweening.AxisTween(target, duration, () => target.localPosition, v => target.localPosition = v, 1, endValue, snapping);
+            Tweening.AxisTween<Vector3>(target, duration, () => target.localPosition, v => target.localPosition = v, 1, endValue, snapping);
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOScale(this Transform target, Vector3 endValue, float duration) =>
             Tweening.Vector3Tween(target, duration, () => target.localScale, v => target.localScale = v, endValue, false);
@@ -396,7 +391,7 @@ namespace DG.Tweening
             Tweening.Vector3Tween(target, duration, () => target.localScale, v => target.localScale = v, new Vector3(endValue, endValue, endValue), false);
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOScaleY(this Transform target, float endValue, float duration) =>
-            Tweening.AxisTween(target, duration, () => target.localScale, v => target.localScale = v, 1, endValue, false);
+            Tweening.AxisTween<Vector3>(target, duration, () => target.localScale, v => target.localScale = v, 1, endValue, false);
 
         /// <summary>Rotates transform.rotation to the given euler angles (Fast: the shortest way).</summary>
         public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
@@ -439,19 +434,8 @@ namespace DG.Tweening
         public static TweenerCore<Vector2, Vector2, VectorOptions> DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false) =>
             AnchorAxis(target, 1, endValue, duration, snapping);
 
-        static TweenerCore<Vector2, Vector2, VectorOptions> AnchorAxis(RectTransform target, int axis, float endValue, float duration, bool snapping)
-        {
-            float from = 0f, to = 0f;
-            return new TweenerCore<Vector2, Vector2, VectorOptions>(target, duration,
-                rel => { Vector2 p = target.anchoredPosition; from = axis == 0 ? p.x : p.y; to = rel ? from + endValue : endValue; },
-                e =>
-                {
-                    Vector2 p = target.anchoredPosition;
-                    float v = Tweening.Snap(Tweening.Lerp(from, to, e), snapping);
-                    if (axis == 0) p.x = v; else p.y = v;
-                    target.anchoredPosition = p;
-                });
-        }
+        static TweenerCore<Vector2, Vector2, VectorOptions> AnchorAxis(RectTransform target, int axis, float endValue, float duration, bool snapping) =>
+            Tweening.AxisTween<Vector2>(target, duration, () => target.anchoredPosition, v => target.anchoredPosition = v, axis, endValue, snapping);
     }
 
     public static class TweenSettingsExtensions

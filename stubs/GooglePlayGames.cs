@@ -19,16 +19,13 @@ namespace GooglePlayGames
     public class PlayGamesPlatform
     {
         static PlayGamesPlatform instance;
-        static PlayGamesClientConfiguration configuration;
 
         PlayGamesPlatform() { }
 
         public static bool DebugLogEnabled { get; set; }
 
-        public static void InitializeInstance(PlayGamesClientConfiguration configuration)
-        {
-            PlayGamesPlatform.configuration = configuration;
-        }
+        /// <summary>Play Games is not on this machine: the configuration changes nothing.</summary>
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration) { }
 
         /// <summary>Makes Play Games the active social platform and returns it.</summary>
         public static PlayGamesPlatform Activate()

@@ -81,6 +81,7 @@ namespace UnityEngine
 
         static void Deliver()
         {
+            if (pending.Count == 0) return;
             float now = Time.realtimeSinceStartup;
             List<Reply> due = pending.FindAll(r => r.sentAt < now);
             pending.RemoveAll(r => r.sentAt < now);
