@@ -44,7 +44,6 @@ public static class Program
     {
         Directory.CreateDirectory(dataFolder);
         Application.persistentDataPath = Path.GetFullPath(dataFolder);
-        typeof(TalroDor.BallX.GameManager).Assembly.GetTypes();
         UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scene"));
         Engine.Step();
     }

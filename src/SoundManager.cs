@@ -49,7 +49,6 @@ public class SoundManager : MonoBehaviour
             for (int i = 0; i < _sounds.Count; i++)
             {
                 AudioSource source = _sounds[i].source;
-                source.mute = _mute;
                 if (_mute)
                 {
                     source.Stop();
@@ -68,7 +67,6 @@ public class SoundManager : MonoBehaviour
         sound.id = null;
         sound.source.clip = clip;
         sound.source.loop = loop;
-        sound.source.mute = _mute;
         if (clip != null && !_mute)
         {
             sound.source.Play();

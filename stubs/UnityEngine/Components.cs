@@ -112,13 +112,11 @@ namespace UnityEngine
     {
         [SerializeField] AudioClip m_Clip;
         [SerializeField] bool m_Loop;
-        [SerializeField] bool m_Mute;
         bool playing;
         double startedAt;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool isPlaying => playing && (m_Loop || Time.realTime < startedAt + 0.5 - 1e-6);
 
         public void Play()

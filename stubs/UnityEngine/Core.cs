@@ -176,7 +176,7 @@ namespace UnityEngine
             Data.strings[key] = value ?? "";
         }
 
-        public static void DeleteKey(string key)
+        static void DeleteKey(string key)
         {
             Data.ints.Remove(key);
             Data.strings.Remove(key);

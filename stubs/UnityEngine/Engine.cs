@@ -17,8 +17,8 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeCall> invokes = new List<InvokeCall>();
         static readonly List<Object> pendingDestroy = new List<Object>();
+        static readonly List<MonoBehaviour> unstarted = new List<MonoBehaviour>();   // OnEnable sent, Start not yet
         static readonly Queue<(int kind, Vector2 pos)> pointer = new Queue<(int, Vector2)>();
-        static string resourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         sealed class InvokeCall
         {
@@ -30,15 +30,7 @@ namespace UnityEngine
         public static event Action FrameUpdate;
         public static event Action Resetting;
 
-        public static string ResourcesRoot
-        {
-            get => resourcesRoot;
-            set
-            {
-                resourcesRoot = value;
-                Resources.ClearCache();
-            }
-        }
+        public static string ResourcesRoot { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static IReadOnlyList<GameObject> Roots => roots.ToArray();
 
@@ -63,7 +55,7 @@ namespace UnityEngine
             Time.BeginFrame();
             ApplyPointer();
 
-            RunStarts(false);
+            RunStarts();
 
             Time.fixedAccumulator += Time.deltaTime;
             while (Time.fixedAccumulator >= Time.fixedDeltaTime - 1e-6 && Time.fixedDeltaTime > 0)
@@ -75,22 +67,26 @@ namespace UnityEngine
             }
 
             Broadcast("Update");
+            DispatchPointer();
             ResumeCoroutines(false);
             RunInvokes();
             RaiseFrameUpdate();
-            RunStarts(true);
+            RunStarts();
             Broadcast("LateUpdate");
             ResumeCoroutines(true);
             ProcessDestroys();
         }
 
         // Start runs before a behaviour's first Update, and again before LateUpdate for those
-        // switched on during the frame.
-        static void RunStarts(bool lateInFrame)
+        // switched on during the frame; the scene is walked (for the order) only when one is waiting.
+        static void RunStarts()
         {
+            unstarted.RemoveAll(b => b.destroyed);
+            if (!unstarted.Exists(b => b.isActiveAndEnabled)) return;
             foreach (var b in Behaviours())
             {
-                if (b.started || !b.awoken || !b.isActiveAndEnabled || (!lateInFrame && SwitchedOnByInput(b))) continue;
+                if (b.started || !b.awoken || !b.isActiveAndEnabled) continue;
+                unstarted.Remove(b);
                 b.started = true;
                 var start = Reflect.Method(b.GetType(), "Start", 0);
                 if (start == null) continue;
@@ -105,6 +101,7 @@ namespace UnityEngine
             foreach (var go in roots.ToArray()) DestroyNow(go, false);
             roots.Clear();
             pendingDestroy.Clear();
+            unstarted.Clear();
             coroutines.Clear();
             invokes.Clear();
             pointer.Clear();
@@ -144,41 +141,34 @@ namespace UnityEngine
             if (pointer.Count == 0) return;
             var (kind, pos) = pointer.Dequeue();
             Input.position = pos;
-            dispatching = true;
             if (kind == 0 && !Input.held)
             {
                 Input.held = Input.down = true;
-                EventSystem.PointerPress(pos);
             }
             else if (kind == 2 && Input.held)
             {
                 Input.held = false;
                 Input.up = true;
-                EventSystem.PointerRelease(pos);
             }
-            dispatching = false;
         }
 
-        // A behaviour switched on by a pointer event gets its first Start and Update on the next
-        // frame, as the EventSystem runs inside Unity's update phase.
-        static bool dispatching;
-        static bool SwitchedOnByInput(Behaviour b) => b.inputFrame == Time.frameCount;
+        // The EventSystem runs inside Unity's update phase: a behaviour its events switch on gets
+        // Start before LateUpdate and its first Update on the next frame.
+        static void DispatchPointer()
+        {
+            if (Input.down) EventSystem.PointerPress(Input.position);
+            else if (Input.up) EventSystem.PointerRelease(Input.position);
+        }
 
         // ---- scene walk and lifecycle ----
 
         internal static List<MonoBehaviour> Behaviours()
         {
             var list = new List<MonoBehaviour>();
-            foreach (var root in roots.ToArray()) Collect(root, list);
+            foreach (var go in Walk())
+                foreach (var c in go.components)
+                    if (c is MonoBehaviour mb) list.Add(mb);
             return list;
-        }
-
-        static void Collect(GameObject go, List<MonoBehaviour> list)
-        {
-            if (!go.activeSelf || go.destroyed) return;
-            foreach (var c in go.components)
-                if (c is MonoBehaviour mb) list.Add(mb);
-            foreach (var child in go.transform.children) Collect(child.gameObject, list);
         }
 
         internal static List<GameObject> Walk()
@@ -199,9 +189,9 @@ namespace UnityEngine
         {
             foreach (var b in Behaviours())
             {
-                if (!b.started || !b.isActiveAndEnabled || SwitchedOnByInput(b)) continue;
                 var method = Reflect.Method(b.GetType(), message, 0);
-                if (method != null) Call(b, method, null);
+                if (method == null || !b.started || !b.isActiveAndEnabled) continue;
+                Call(b, method, null);
             }
         }
 
@@ -259,11 +249,11 @@ namespace UnityEngine
                 b.awoken = true;
                 Message(b, "Awake");
             }
-            bool wanted = !b.destroyed && b.enabled && go.activeInHierarchy;
+            bool wanted = b.enabled && go.activeInHierarchy;
             if (wanted && !b.enabledCalled)
             {
                 b.enabledCalled = true;
-                if (dispatching) b.inputFrame = Time.frameCount;
+                if (!b.started && b is MonoBehaviour m && !unstarted.Contains(m)) unstarted.Add(m);
                 Message(b, "OnEnable");
             }
             else if (!wanted && b.enabledCalled)
@@ -436,11 +426,6 @@ namespace UnityEngine
             foreach (var c in coroutines.ToArray())
             {
                 if (c.done) continue;
-                if (c.owner.destroyed)
-                {
-                    Stop(c);
-                    continue;
-                }
                 if (endOfFrame)
                 {
                     if (c.wait == Coroutine.Wait.EndOfFrame) Advance(c);

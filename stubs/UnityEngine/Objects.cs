@@ -170,7 +170,6 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         internal bool awoken, started, enabledCalled;
-        internal int inputFrame = -1;
 
         public bool enabled
         {

@@ -326,7 +326,6 @@ namespace UnityEngine
         void FillUnset(object target, GameObject host, int depth)
         {
             if (depth > 10) return;
-            bool engineRefs = target.GetType().Assembly != typeof(Object).Assembly;
             foreach (var f in Serial.Fields(target.GetType()))
             {
                 var t = f.FieldType;
@@ -345,7 +344,7 @@ namespace UnityEngine
                     FillUnset(instance, host, depth + 1);
                     f.SetValue(target, instance);
                 }
-                else if (engineRefs && f.DeclaringType.Assembly != typeof(Object).Assembly && IsEngineComponent(t))
+                else if (f.DeclaringType.Assembly != typeof(Object).Assembly && IsEngineComponent(t))
                 {
                     var placeholder = new GameObject(f.Name, true);
                     placeholder.transform.Link(host.transform);
