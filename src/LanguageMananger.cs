@@ -32,14 +32,6 @@ public class LanguageMananger : MonoBehaviour
         return instance;
     }
 
-    private void Awake()
-    {
-        if (instance == null)
-        {
-            instance = this;
-        }
-    }
-
     public string GetString(string key)
     {
         Load();

@@ -29,14 +29,6 @@ public class SoundManager : MonoBehaviour
         return instance;
     }
 
-    private void Awake()
-    {
-        if (instance == null)
-        {
-            instance = this;
-        }
-    }
-
     public bool mute
     {
         get
@@ -95,7 +87,7 @@ public class SoundManager : MonoBehaviour
         return GetSound(id) != null;
     }
 
-    public SoundShot GetSound(string id)
+    private SoundShot GetSound(string id)
     {
         for (int i = 0; i < _sounds.Count; i++)
         {
@@ -116,7 +108,7 @@ public class SoundManager : MonoBehaviour
         {
             return false;
         }
-        return a == b || a.name == b.name;
+        return a.name == b.name;
     }
 
     /// <summary>

@@ -14,19 +14,4 @@ public class SoundShot
     {
         this.source = source;
     }
-
-    public AudioClip clip
-    {
-        get { return source.clip; }
-    }
-
-    public bool loop
-    {
-        get { return source.loop; }
-    }
-
-    public bool isPlaying
-    {
-        get { return source.isPlaying; }
-    }
 }

@@ -1,8 +1,8 @@
 /*
- * The size of the UI canvas in design units. The canvas is scaled to the reference width (720),
- * so its height follows the screen's shape: height = Screen.height * width / Screen.width.
- * GameManager passes the UI CanvasScaler once at start; the size is worked out from it and kept,
- * and later calls without a scaler get the kept size.
+ * The size of the UI canvas in design units. The canvas is scaled to the reference width, so its
+ * height follows the screen's shape: height = Screen.height * width / Screen.width. The width is
+ * 720 until GameManager passes the UI CanvasScaler once at start; its reference width is then kept
+ * for the later calls without a scaler.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,33 +11,15 @@ namespace TalroDor.BallX
 {
     public class Util
     {
-        private static readonly float DesignWidth = 720;
-
-        private static bool _hasSize = false;
-        private static Vector2 _screenSize;
+        private static float _width = 720;
 
         public static Vector2 GetScreenSize(CanvasScaler scaler = null)
         {
-            if (_hasSize)
-            {
-                return _screenSize;
-            }
-
-            float width = DesignWidth;
             if (scaler != null)
             {
-                width = scaler.referenceResolution.x;
+                _width = scaler.referenceResolution.x;
             }
-            Vector2 size = new Vector2(width, Screen.height * width / Screen.width);
-
-            // Only a size taken from the real scaler is kept; before it arrives the design width
-            // stands in.
-            if (scaler != null)
-            {
-                _screenSize = size;
-                _hasSize = true;
-            }
-            return size;
+            return new Vector2(_width, Screen.height * _width / Screen.width);
         }
     }
 }
