@@ -104,6 +104,16 @@ public class ExtrasTests
         Assert.Equal("2:50", SavedBricks(host));
     }
 
+    /// <summary>The bombed brick goes back to the pool untouchable, so the next row's bricks take no tap.</summary>
+    [Fact]
+    public void ABombedBrickComesBackInTheNextRowWithoutTouch()
+    {
+        var host = Host.WithPrefs("", "\"ITEM_ID\":\"0|3\",\"SaveTurnData_ID\":\"3-0-2-0-3-1@" + Brick(4, 0, 5) + Brick(1, 0, 50) + "small|102.9\"");
+        var taps = Enumerable.Range(0, 7).Select(column => string.Format(CultureInfo.InvariantCulture, "tap {0:0} 1033", (column + 0.5f) * Cell));
+        string output = host.Run(Play(new[] { "tap Model_Item_Bomb/button", "tap 463 1033", "wait 1", "tap 154 1033", "wait 8", "show" }.Concat(taps).ToArray()));
+        Assert.DoesNotContain("[audio] play click", output.Substring(output.LastIndexOf("Model_Item_Bomb/num")));
+    }
+
     [Fact]
     public void RemoveRowsButtonComesWithTheWarningAndItsFreeFirstUseClearsTheLowestRows()
     {

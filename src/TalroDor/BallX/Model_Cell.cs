@@ -26,9 +26,9 @@ namespace TalroDor.BallX
 				ActiveButton(image).click = (MyButton btn)=>{
 					if(Model_Item_Bomb.GetInstance().ActiveBomb)
 					{
+						Model_Item_Bomb.GetInstance().Bomb();
 						Model_Grid.instance.RemoveCell(this, true);
 						Effect_Bomb.GetInstance().Show(transform as RectTransform);
-						Model_Item_Bomb.GetInstance().Bomb();
 					}
 				};
 			}
