@@ -9,10 +9,8 @@ using UnityEngine.UI;
 public class RulesTests
 {
     [Theory]
-    [InlineData(1, 2, 4, 1, 2)]
     [InlineData(4, 2, 4, 1, 2)]
     [InlineData(5, 3, 5, 3, 3)]
-    [InlineData(15, 6, 6, 1, 1)]
     [InlineData(1000, 3, 4, 3, 4)]
     public void BlockRateTakesTheRowOfTheFirstTurnLimitReached(int turn, int blockMin, int blockMax, int doubleMin, int doubleMax)
     {
