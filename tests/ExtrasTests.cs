@@ -178,12 +178,14 @@ public class ExtrasTests
     [Fact]
     public void TryOnOfTheDayGivesTheNextSkinsExtraBall()
     {
-        var host = Prepared(("TRYON_TIMES_ID", 1), ("TRYON_ID", Day(0)));
-        string output = host.Run(Play("show", "tap Model_TryOn/btn", "wait 1", "show"));
+        // The fourth skin is bought, so the fifth (Ball + 2) is tried on; a brick stands straight above the player.
+        var host = Prepared(("TRYON_TIMES_ID", 1), ("TRYON_ID", Day(0)), ("BALL_SHOP_TYPE-4", "bought"),
+            ("SaveTurnData_ID", Turn(1, Brick(3, 1, 50))));
+        string output = host.Run(Play("show", "tap Model_TryOn/btn", "wait 1", "show", "tap 360 900", "wait 5", "show"));
         Assert.Matches(@"^TRY ON\([45]\)$", Host.Shows(output, "Model_TryOn/countText").First());
-        string screen = LastScreen(output);
-        Assert.Equal("X2", Host.Shown(screen, "playerController/_ballNumber"));
-        Assert.Equal("+1", Host.Shown(screen, "Model_SayBubble/_num"));
+        Assert.Equal(new[] { "X1", "X3", "X3" }, Host.Shows(output, "playerController/_ballNumber"));
+        Assert.Equal("+2", Host.Shows(output, "Model_SayBubble/_num").First());
+        Assert.Contains("leftText @360,827: 47", LastScreen(output));
         Assert.Equal("0", Pref(host, "TRYON_TIMES_ID"));
     }
 

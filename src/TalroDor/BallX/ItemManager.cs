@@ -152,7 +152,7 @@ namespace TalroDor.BallX
                                 Model_SayBubble.ShowTip(SayType.ball, extraShootBallStartGame);
                                 if (LogicGame.GetInstance().isStable)
                                 {
-                                    Model_PlayerController.GetInstance().UpdateRemainBallNum(LogicGame.GetInstance().mShootExtraBallNum + extraShootBallStartGame);
+                                    Model_PlayerController.GetInstance().UpdateRemainBallNum(LogicGame.GetInstance().mShootExtraBallNum + 1);
                                 }
 
                             }
