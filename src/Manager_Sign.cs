@@ -38,11 +38,6 @@ public class Manager_Sign
 
         m_isInited = true;
         Load();
-
-        if (m_totalDays > 1)
-        {
-            ClearAndSave();
-        }
     }
 
     private static void Load()
@@ -54,6 +49,16 @@ public class Manager_Sign
             m_startDate = System.DateTime.Parse(arr[0]);
             m_signed = bool.Parse(arr[2]);
             m_totalDays = (System.DateTime.Now - m_startDate).Days;
+            // One day after a claim the next cell is current and unclaimed; a day missed starts over.
+            if (m_totalDays > (m_signed ? 1 : 0))
+            {
+                ClearAndSave();
+            }
+            else if (m_totalDays >= 0)
+            {
+                m_signed = m_signed && m_totalDays == 0;
+                m_totalDays += int.Parse(arr[1]);
+            }
         }
         else
         {

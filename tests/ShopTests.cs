@@ -168,15 +168,20 @@ public class ShopTests
     [Fact]
     public void SignInDayFollowsTheSavedDateAndStartsOverAfterAGap()
     {
-        static string Saved(int days, bool signed) =>
-            "\"ID_Sign_[2018-1-11]\":\"" + DateTime.Now.AddDays(-days).AddMinutes(-5).ToString("s") + "|0|" + signed + "\"";
+        // A record of the last claim: its time, the day count it claimed and the claimed flag.
+        static string Saved(int days, int count) =>
+            "\"ID_Sign_[2018-1-11]\":\"" + DateTime.Now.AddDays(-days).AddMinutes(-5).ToString("s") + "|" + count + "|True\"";
         string[] sign = { "wait 1", "tap _signButtonImg", "wait 1", "tap _signBtns", "wait 0.3" };
-        var secondDay = Host.WithPrefs("", Saved(1, false));
+        var secondDay = Host.WithPrefs("", Saved(1, 0));
         secondDay.Run(sign);
         Assert.Equal(20, Pref(secondDay, "COINS"));
-        var gap = Host.WithPrefs("", Saved(3, true));
+        var gap = Host.WithPrefs("", Saved(2, 1));
         gap.Run(sign);
         Assert.Equal(10, Pref(gap, "COINS"));
+        var bombDay = Host.WithPrefs("", Saved(1, 1));
+        string o = bombDay.Run([.. sign, "wait 2", "tap Panel_Sign/closeButton_active", "wait 1", "tap _confirmButtonImg", "wait 1", "show"]);
+        Assert.Equal("x1", Host.Shown(o, "Model_Item_Bomb/num"));
+        Assert.Equal(0, Pref(bombDay, "COINS"));
     }
 
     [Fact]

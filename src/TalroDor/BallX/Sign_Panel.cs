@@ -92,7 +92,12 @@ namespace TalroDor.BallX
             {
                 return;
             }
-            Manager_Sign.Sign(null);
+            bool taken = false;
+            Manager_Sign.Sign((bool success) => taken = success);
+            if (!taken)
+            {
+                return;
+            }
 
             // Day counts past the last cell reuse the last reward; for example, with 7 cells a
             // count of 9 uses dataList[6].
@@ -104,8 +109,8 @@ namespace TalroDor.BallX
 
             Debug.Log("签到时间 " + currentSignDays + " 物品类别 " + detailItem.type+" 数量 "+detailItem.num);
             
-            // The reward effect is shown for every type, but only diamond rewards change a balance
-            // here, through Utils.AddCoins.
+            // The reward effect is shown for every type; diamonds go to the balance through
+            // Utils.AddCoins, bombs to the saved item counts as the shop's bombs do.
             Model_ShopEffect.GetInstance().Show(detailItem.type, detailItem.num);
             switch (detailItem.type)
             {
@@ -113,6 +118,8 @@ namespace TalroDor.BallX
                     Utils.AddCoins(detailItem.num);
                     break;
                 case ItemType.bomb:
+                    Utils.SaveItemNum(detailItem.type, detailItem.num);
+                    Model_Item_Bomb.GetInstance().UpdateView();
                     break;
                 default:
                     break;
