@@ -442,7 +442,7 @@ public class BlockRate
             {
                 ret.blcokNum = Random.Range(rateDetailList[i].blockMin, rateDetailList[i].blockMax + 1);
                 ret.doubleNum = Random.Range(rateDetailList[i].doubleNumMin, rateDetailList[i].doubleNumMax + 1);
-                ret.doubleRate = Random.Range(0, 100) <= rateDetailList[i].doubleRate ? true : false;
+                ret.doubleRate = Random.Range(0, 100) < rateDetailList[i].doubleRate ? true : false;
                 ret.doubleRateTimes = rateDetailList[i].doubleRateTimes;
                 break;
             }

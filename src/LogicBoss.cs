@@ -403,7 +403,7 @@ public class LogicBoss : MonoBehaviour
                 }
             }
         }
-        if (hit != null)
+        if (hit != null && !checkMap.Contains(hit))
         {
             return hit;
         }

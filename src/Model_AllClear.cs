@@ -200,7 +200,7 @@ public class Model_AllClear : MonoBehaviour
             isActive = false;
             var diamondReward = ItemManager.instance.allClearRewardNum;
 
-            var num = UnityEngine.Random.Range(1, diamondReward);
+            var num = UnityEngine.Random.Range(1, diamondReward + 1);
             Utils.AddCoins(num);
             Panel_Shop.GetInstance().UpdateGold();
             Model_Background.GetInstance().goldNum.text = Utils.currentGold + "";

@@ -30,7 +30,7 @@ public class Model_BossDie : MonoBehaviour
             delay += m_DelayTime;
         }
 
-        StartCoroutine(Remove(delay));
+        StartCoroutine(Remove(delay + m_EffectTime));
     }
 
     private IEnumerator Remove(float time)

@@ -27,7 +27,7 @@ public class ParticleUtils : MonoBehaviour {
         if (m_ParticleSystem == null)
             return;
 
-        float deltaTime = Time.realtimeSinceStartup - lastTime;
+        float deltaTime = m_IgnoreTimeScale ? Time.realtimeSinceStartup - lastTime : Time.deltaTime;
         m_ParticleSystem.Simulate(deltaTime, true, false);
         lastTime = Time.realtimeSinceStartup;
     }

@@ -17,6 +17,9 @@ public sealed class Host
 {
     public readonly string Data = Path.Combine(Path.GetTempPath(), "bricks-" + Guid.NewGuid().ToString("N"));
 
+    /// <summary>The time zone the game runs in (TZ), or null for this machine's.</summary>
+    public string TimeZone;
+
     /// <summary>A host whose data folder already holds PlayerPrefs: the members of "ints" and of "strings", as JSON.</summary>
     public static Host WithPrefs(string ints, string strings = "")
     {
@@ -40,6 +43,10 @@ public sealed class Host
         start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
         start.ArgumentList.Add("--data");
         start.ArgumentList.Add(Data);
+        if (TimeZone != null)
+        {
+            start.Environment["TZ"] = TimeZone;
+        }
         using var process = Process.Start(start);
         process.StandardInput.Write(string.Join("\n", commands) + "\n");
         process.StandardInput.Close();

@@ -163,6 +163,16 @@ public class ShopTests
         var host = Host.WithPrefs("\"SHOP_GOLD_TIMES\":0", "\"LAST_LOGIN\":\"" + DateTime.Now.AddDays(-2).ToString("yyyy-M-d") + "\"");
         string o = host.Run([.. Shop, "tap _tableBtnList1", "show", .. Watch, "show"]);
         Assert.Equal(["FREE x5", "FREE x4"], Host.Shows(o, "_cellList0/_buyBtn/_costTXT"));
+        // The day turns over at local midnight: far east of UTC a count spent yesterday is refilled,
+        // far west of it a count spent today is not.
+        foreach (var (zone, daysAgo, shown) in new[] { ("Pacific/Kiritimati", 1, "FREE x5"), ("Etc/GMT+12", 0, "FREE x0") })
+        {
+            DateTime day = TimeZoneInfo.ConvertTime(DateTime.Now, TimeZoneInfo.FindSystemTimeZoneById(zone)).AddDays(-daysAgo);
+            var zoned = Host.WithPrefs("\"SHOP_GOLD_TIMES\":0", "\"LAST_LOGIN\":\"" + day.ToString("yyyy-M-d") + "\"");
+            zoned.TimeZone = zone;
+            o = zoned.Run([.. Shop, "tap _tableBtnList1", "show"]);
+            Assert.Equal(shown, Host.Shown(o, "_cellList0/_buyBtn/_costTXT"));
+        }
     }
 
     [Fact]

@@ -198,8 +198,8 @@ namespace TalroDor.BallX
                     ObscuredPrefs.SetInt(SOUNDNUMS, balls);
                     break;
                 case AchievementType._tryNums:
-                    balls = _ballNums += 1;
-                    ObscuredPrefs.SetInt(BALLNUMS, balls);
+                    balls = _tryNums += 1;
+                    ObscuredPrefs.SetInt(TRYNUMS, balls);
                     break;
                 case AchievementType._killRowsNums:
 
@@ -259,15 +259,15 @@ namespace TalroDor.BallX
                     {
                         // Hidden state comes from the saved flag, which Add updates before calling
                         // here.
-                        _achievementList[i].isHide = ObscuredPrefs.GetBool(KILLROWSNUMS_SINGLE_HIDE);
+                        _achievementList[i].isHide = ObscuredPrefs.GetBool(KILLROWSNUMS_SINGLE_HIDE, true);
                     }
                     if (_achievementType == AchievementType._lookVideo_Single)
                     {
-                        _achievementList[i].isHide = ObscuredPrefs.GetBool(LOOKVIDEO_HIDE);
+                        _achievementList[i].isHide = ObscuredPrefs.GetBool(LOOKVIDEO_HIDE, true);
                     }
                     if (_achievementType == AchievementType._bossNums)
                     {
-                        _achievementList[i].isHide = ObscuredPrefs.GetBool(BOSSNUMS_HIDE);
+                        _achievementList[i].isHide = ObscuredPrefs.GetBool(BOSSNUMS_HIDE, true);
                     }
                     // The threshold is inclusive, so reaching exactly the target completes the
                     // cell.

@@ -146,10 +146,10 @@ namespace TalroDor.BallX
                             // Unlike the equip path, the bonus balls go straight into the running
                             // game and a tip bubble shows the amount; the remaining-ball display
                             // is refreshed only while the board is stable.
-                            if (extraShootBallStartGame > 0)
+                            if (itemEffect.value > 0)
                             {
-                                LogicGame.GetInstance().AddExtraShootBall(extraShootBallStartGame);
-                                Model_SayBubble.ShowTip(SayType.ball, extraShootBallStartGame);
+                                LogicGame.GetInstance().AddExtraShootBall(itemEffect.value);
+                                Model_SayBubble.ShowTip(SayType.ball, itemEffect.value);
                                 if (LogicGame.GetInstance().isStable)
                                 {
                                     Model_PlayerController.GetInstance().UpdateRemainBallNum(LogicGame.GetInstance().mShootExtraBallNum + 1);

@@ -151,6 +151,7 @@ namespace TalroDor.BallX
 				_hitOthers = true;
 				_lastHitBlock = null;
 			}
+			_trans.position = newPos;
 		}
 
 
@@ -183,6 +184,7 @@ namespace TalroDor.BallX
 				_hitOthers = true;
 				_lastHitBlock = null;
 			}
+			_trans.position = newPos;
 		}
 		private void CheckHittedGrid ()
 		{			
@@ -282,6 +284,7 @@ namespace TalroDor.BallX
 						if(_isExtraBall == true)
 						{
 							DropThisBall();
+							break;
 						}
 					}
 				}

@@ -15,7 +15,7 @@ namespace TalroDor.BallX
 
 		public Image image;
 		public Text leftText;
-		public static int blockLife = 0;
+		public int blockLife = 0;
 		public Model_Iron iron;
 		// Use this for initialization
 		void Start () 

@@ -95,7 +95,7 @@ public class Model_TryOn : MonoBehaviour {
 		this.transform.localScale = Vector3.one;
 		this.animator.enabled = false;
 		this.transform.DOMoveY(corePositionY,0.5f).SetUpdate(true).OnComplete(()=>{
-			this.transform.DOScale(0,0.5f).SetEase(Ease.InBack).OnComplete(()=>{
+			this.transform.DOScale(0,0.5f).SetEase(Ease.InBack).SetUpdate(true).OnComplete(()=>{
 				this.gameObject.SetActive (false);
 			});
 		});
@@ -106,7 +106,7 @@ public class Model_TryOn : MonoBehaviour {
 		if (GameManager.GetInstance ().isChannelPackage) {
 			this.gameObject.SetActive (true);
 			this.transform.localScale = Vector3.one;
-			this.transform.localPosition = new Vector3 (corePositionY + 250 * Screen.width / 720, 0.5f, 0);
+			this.transform.position = new Vector3 (this.transform.position.x, corePositionY + 250 * Screen.width / 720, 0);
 		}
 	}
 	float corePositionY;

@@ -53,16 +53,16 @@ namespace TalroDor.BallX
 
         void UpdateSignBtnState()
         {
-            // A negative day count marks every cell signed and claimed. Otherwise only cell i
-            // equal to the count is current and carries the real claimed flag, and all other cells
-            // show as unSign; for example, a count of 2 makes cell 2 current. dataList must be at
-            // least as long as signList.
+            // A negative day count marks every cell signed and claimed. Otherwise the cells before
+            // the count are signed, cell i equal to the count is current and carries the real
+            // claimed flag, and the cells after it show as unSign; for example, a count of 2 signs
+            // cells 0 and 1 and makes cell 2 current. dataList must be at least as long as signList.
             int currentSignDays = Manager_Sign.GetSignDays();
             for (int i = signList.Length - 1; i >= 0; i--)
             {
                 SignType st;
                 bool hasSigned;
-                if (currentSignDays < 0)
+                if (currentSignDays < 0 || i < currentSignDays)
                 {
                     st = SignType.signed;
                     hasSigned = true;

@@ -276,7 +276,7 @@ namespace TalroDor.BallX
             else
             {
                 achievementList[index-1] = state;
-                ObscuredPrefs.SetString(ACHIEVEMENT + "-" + index,Utils.TYPE_FINISH);
+                ObscuredPrefs.SetString(ACHIEVEMENT + "-" + index,state);
             }
 
             ObscuredPrefs.Save();
@@ -345,9 +345,6 @@ namespace TalroDor.BallX
             DateTime last = new DateTime(year, month, day);
             TimeSpan span = now - last;
 
-            System.TimeZone local = System.TimeZone.CurrentTimeZone;
-            TimeSpan and = local.GetUtcOffset(now);
-            span -= and;
             if (span.Days >= 1)
             {
                 ObscuredPrefs.SetString(PLAYER_PREFS_LAST_LOGIN, now.Year + "-" + now.Month + "-" + now.Day);

@@ -37,9 +37,9 @@ namespace Tools.Effect
             if (shakeCamera == null)
             {
                 shakeCamera = Camera.main;
-                cameraOrigin = new Vector3(shakeCamera.transform.position.x, shakeCamera.transform.position.y,
-                    shakeCamera.transform.position.z);
             }
+            cameraOrigin = new Vector3(shakeCamera.transform.position.x, shakeCamera.transform.position.y,
+                shakeCamera.transform.position.z);
 
             if (playOnAwake)
             {
