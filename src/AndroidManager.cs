@@ -9,7 +9,7 @@
  * pending one.
  */
 using UnityEngine;
-using DestMath.DestMathLib;
+using Dest.Math;
 using TalroDor.BallX;
 
 public class AndroidManager : MonoBehaviour

@@ -3,12 +3,6 @@
 using System;
 using UnityEngine;
 
-namespace DestMath.DestMathLib
-{
-    // The game only imports this namespace; a namespace without a type does not reach the game's assembly.
-    static class DestMathLibNamespace { }
-}
-
 namespace Dest.Math
 {
     /// <summary>Axis-aligned box from Min (lower left) to Max (upper right).</summary>
