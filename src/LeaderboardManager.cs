@@ -105,7 +105,7 @@ public class LeaderboardManager : MonoBehaviour
         if (Social.localUser.authenticated)
         {
             print("fenshu" + score);
-            Social.ReportScore((long)score, BoardName, (bool finish) =>
+            Social.ReportScore(score, BoardName, (bool finish) =>
             {
                 if (finish)
                 {

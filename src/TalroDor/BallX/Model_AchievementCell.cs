@@ -50,7 +50,7 @@ public class Model_AchievementCell : MonoBehaviour
 			return;
 		}
 		_current = AchievementManager.GetInstance().Check (_reward._achievementType);
-		_percentageText.text = ((float)_current/ _reward._achievementNums* 100) + "%";
+		_percentageText.text = (_current/ _reward._achievementNums* 100) + "%";
 		if (isHide) {
 			_desc.text = "??????";
 		} else {

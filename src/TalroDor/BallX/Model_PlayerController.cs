@@ -168,8 +168,7 @@ namespace TalroDor.BallX
 
         public void AddBall(Vector3 direction)
         {
-            string ballName = "Model_Ball";
-            Transform ball = _pool.Spawn(ballName);
+            Transform ball = _pool.Spawn("Model_Ball");
             ball.SetParent(_ballContainer);
             ball.localPosition = new Vector3(shootAction.playerOffsetXScale, 0, 0);
             ball.localScale = Vector3.one;
@@ -243,7 +242,7 @@ namespace TalroDor.BallX
 
             float angle = 0;
             if (distanceX != 0)
-                angle = Mathf.Atan(Mathf.Abs(distanceX) / distanceY) * (distanceX > 0 ? -1 : 1) * 57.29578f;
+                angle = Mathf.Atan(Mathf.Abs(distanceX) / distanceY) * (distanceX > 0 ? -1 : 1) * Mathf.Rad2Deg;
 
             float dist = 200 + Vector2.Distance(touchPosition, pivot) * _scaleDistance;
 
@@ -290,7 +289,7 @@ namespace TalroDor.BallX
 
                 float angle = 0;
                 if (distanceX != 0)
-                    angle = Mathf.Atan(Mathf.Abs(distanceX) / distanceY) * (distanceX > 0 ? -1 : 1) * 57.29578f;
+                    angle = Mathf.Atan(Mathf.Abs(distanceX) / distanceY) * (distanceX > 0 ? -1 : 1) * Mathf.Rad2Deg;
 
                 if (touchPosition.y < aimStartPosition.y || Mathf.Abs(angle) >= 80)
                 {

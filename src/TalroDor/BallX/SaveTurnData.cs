@@ -28,9 +28,7 @@ namespace TalroDor.BallX
 
 	        txt += turn + "-" + ballNum + "-" + removeWarning + "-" + curScore + "-" + watchTimes + "-" + kill_Row3_times + "@";
 	        Model_Grid grid = Model_Grid.instance;
-	        string gridTxt = grid.SaveMap();
-
-	        txt += gridTxt;
+	        txt += grid.SaveMap();
 			if (name == SaveTurnData_ID)
 				ObscuredPrefs.SetString(SaveTurnData_ID, txt);
 			else
