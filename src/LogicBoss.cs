@@ -63,17 +63,15 @@ public class LogicBoss : MonoBehaviour
         maxRow = maxBossEffectLine + 1;
         maxColumn = grid.maxColumn + 1;
         m_BossMap = new Vector2[maxRow, maxColumn];
-        float bossSizeHalf = grid.cellSizeYCore;
-        float currentY = bossSizeHalf;
-        Vector2 vec;
+        float cellSize = grid.cellSizeYCore;
+        float currentY = cellSize;
         for (int i = 0; i < maxRow; i++)
         {
             for (int j = 0; j < maxColumn; j++)
             {
-                vec = new Vector2((j + 0.5f) * bossSizeHalf, currentY);
-                m_BossMap[i, j] = vec;
+                m_BossMap[i, j] = new Vector2((j + 0.5f) * cellSize, currentY);
             }
-            currentY -= bossSizeHalf;
+            currentY -= cellSize;
         }
     }
 
@@ -328,11 +326,11 @@ public class LogicBoss : MonoBehaviour
     }
     public System.TimeSpan GetTimeBetweenTime(System.DateTime time)
     {
-        System.TimeZone z = System.TimeZone.CurrentTimeZone;
+        System.TimeZone timeZone = System.TimeZone.CurrentTimeZone;
         System.DateTime now = System.DateTime.Now;
-        System.TimeSpan currentTime = z.GetUtcOffset(now);
+        System.TimeSpan utcOffset = timeZone.GetUtcOffset(now);
         System.TimeSpan span = now - time;
-        span -= currentTime;
+        span -= utcOffset;
         return span;
     }
 

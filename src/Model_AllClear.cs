@@ -200,11 +200,11 @@ public class Model_AllClear : MonoBehaviour
             isActive = false;
             var diamondReward = ItemManager.instance.allClearRewardNum;
 
-            var num = UnityEngine.Random.Range(1, diamondReward + 1);
-            Utils.AddCoins(num);
+            var diamonds = UnityEngine.Random.Range(1, diamondReward + 1);
+            Utils.AddCoins(diamonds);
             Panel_Shop.GetInstance().UpdateGold();
             Model_Background.GetInstance().goldNum.text = Utils.currentGold + "";
-            Model_ShopEffect.GetInstance().Show(ItemType.diamond, num);
+            Model_ShopEffect.GetInstance().Show(ItemType.diamond, diamonds);
 
             StopAllCoroutines();
             var tweener = rectTrans.DOScale(0, 0.2f).SetUpdate(true).SetEase(Ease.InBack);

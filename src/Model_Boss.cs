@@ -86,9 +86,9 @@ public class Model_Boss : Model_CellCore
     {
         if (m_AnimatorSpeedMin >= m_AnimatorSpeedMax)
         {
-            var num = m_AnimatorSpeedMin;
+            var lastMin = m_AnimatorSpeedMin;
             m_AnimatorSpeedMin = m_AnimatorSpeedMax;
-            m_AnimatorSpeedMax = num;
+            m_AnimatorSpeedMax = lastMin;
         }
         gameObject.SetActive(true);
         group.alpha = 0;
@@ -164,42 +164,41 @@ public class Model_Boss : Model_CellCore
 
         set
         {
-            var value2 = value;
-            if (value2 < 0f)
+            var clampedValue = value;
+            if (clampedValue < 0f)
             {
-                value2 = 0f;
+                clampedValue = 0f;
             }
 
-            if (value2 > 1f)
+            if (clampedValue > 1f)
             {
-                value2 = 1f;
+                clampedValue = 1f;
             }
             var lastvalue = m_Slider.value;
-            m_Slider.value = value2;
+            m_Slider.value = clampedValue;
             // 血条颜色切换
-            int num = Mathf.FloorToInt(value2 * 5);
-            if (num >= 5) num = 4;
-            num = 4 - num;
-            var endcolor = color[num];
+            int colorIndex = Mathf.FloorToInt(clampedValue * 5);
+            if (colorIndex >= 5) colorIndex = 4;
+            colorIndex = 4 - colorIndex;
+            var endcolor = color[colorIndex];
             if (m_SliderFillImage == null)
             {
                 m_SliderFillImage = m_Slider.fillRect.GetComponent<Image>();
             }
-            var color2 = m_SliderFillImage.color;
-            if (color2 != color[num])
+            if (m_SliderFillImage.color != color[colorIndex])
             {
-                m_SliderFillImage.DOColor(color[num], 0.2f);
+                m_SliderFillImage.DOColor(color[colorIndex], 0.2f);
             }
 
             // 动画切换
-            m_Animator.speed = (1f - value2) * (m_AnimatorSpeedMax - m_AnimatorSpeedMin) + m_AnimatorSpeedMin;
+            m_Animator.speed = (1f - clampedValue) * (m_AnimatorSpeedMax - m_AnimatorSpeedMin) + m_AnimatorSpeedMin;
 
-            if (lastvalue > value2)
+            if (lastvalue > clampedValue)
             {
                 Shake();
             }
 
-            if (value2 == 0) // 死亡
+            if (clampedValue == 0) // 死亡
             {
                 Dead();
             }

@@ -58,9 +58,9 @@ public class Model_FunctionItem_Cell : MonoBehaviour {
             }
             else
             {
-                AndroidManager.VideoAdsIsNeedToDownload((isUse) =>
+                AndroidManager.VideoAdsIsNeedToDownload((needDownload) =>
                 {
-                    if (isUse)
+                    if (needDownload)
                     {
                         isNeedDownload = true;
                     }
@@ -82,13 +82,13 @@ public class Model_FunctionItem_Cell : MonoBehaviour {
         num.text = string.Empty;
         descrption = string.Empty;
 
-        string x = string.Empty;
+        string nameKey = string.Empty;
         switch (property.type)
         {
             case ItemType.bomb:
-                x = "Bomb";
-                this.descrption = this.descrption + "<color=#2742F2><size=24>" + LanguageMananger.GetInstance().GetString(x) + "</size></color>";
-                this.descrption = this.descrption + "\n" + LanguageMananger.GetInstance().GetString(x+" Desc");
+                nameKey = "Bomb";
+                this.descrption = this.descrption + "<color=#2742F2><size=24>" + LanguageMananger.GetInstance().GetString(nameKey) + "</size></color>";
+                this.descrption = this.descrption + "\n" + LanguageMananger.GetInstance().GetString(nameKey+" Desc");
                 num.text = "x" + this.property.getList[0].num;
                 break;
             case ItemType.package_1:
@@ -97,8 +97,7 @@ public class Model_FunctionItem_Cell : MonoBehaviour {
                 for (int i = 0; i < this.property.getList.Length; i++)   
                 {
                     GetItemCellList list = this.property.getList[i];
-                    ItemType type = list.type;
-                    if(type == ItemType.bomb)
+                    if(list.type == ItemType.bomb)
                     {
                         this.descrption = "<color=#2742F2>" + LanguageMananger.GetInstance().GetString("Bomb") + "</color>" + " x" + list.num;
                     }
@@ -109,7 +108,7 @@ public class Model_FunctionItem_Cell : MonoBehaviour {
                 {
                     gameObject.SetActive(false);
                 }
-                x = string.Empty;
+                nameKey = string.Empty;
                 needDownloadDesc = string.Empty;
                 descrption = LanguageMananger.GetInstance().GetString("No Ads");
                 break;
@@ -149,26 +148,24 @@ public class Model_FunctionItem_Cell : MonoBehaviour {
             Model_Background.GetInstance().goldNum.text = Utils.currentGold + string.Empty;
             AdsManager.CheckPoint("diamond_change", "2", "2", property.cost + "");
         }
-        int num = 1;
+        int rewardNum = 1;
         switch (property.type)
         {
             case ItemType.bomb:
-                num = property.getList[0].num;
-                Utils.SaveItemNum(property.type, num);
+                rewardNum = property.getList[0].num;
+                Utils.SaveItemNum(property.type, rewardNum);
                 break;
             case ItemType.package_1:
             case ItemType.package_2:
             case ItemType.package_3:
                 for (int i = 0; i < property.getList.Length; i++)
                 {
-                    ItemType type = property.getList[i].type;
-                    int num2 = property.getList[i].num;
-                    Utils.SaveItemNum(type, num2);
+                    Utils.SaveItemNum(property.getList[i].type, property.getList[i].num);
                 }
                 break;
         }
 
-        Model_ShopEffect.GetInstance().Show(property.type, num);
+        Model_ShopEffect.GetInstance().Show(property.type, rewardNum);
         Model_Item_Bomb.GetInstance().UpdateView();
     }
 
@@ -177,8 +174,7 @@ public class Model_FunctionItem_Cell : MonoBehaviour {
         switch (property.buyType)
         {
             case FunctionItemBuyType.rmb:
-                ItemType type = property.type;
-                if (type != ItemType.noAds)
+                if (property.type != ItemType.noAds)
                 {
                 }
                 else
@@ -206,8 +202,7 @@ public class Model_FunctionItem_Cell : MonoBehaviour {
                 }
             break;
             case FunctionItemBuyType.watch:
-                WatchGetRewardType getRewardType = property.getRewardType;
-                if (getRewardType != WatchGetRewardType.down)
+                if (property.getRewardType != WatchGetRewardType.down)
                 {
                     AdsManager.ShowVideo("3", (finish) =>
                     {

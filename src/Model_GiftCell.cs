@@ -46,11 +46,10 @@ public class Model_GiftCell : MonoBehaviour {
 
     void Buy(MyButton btn)
     {
-        string saveId = property.rmbID;
         switch (property.buyType)
         {
             case FunctionItemBuyType.rmb:
-                AdsManager.UseRMBBuy(saveId, (success) =>
+                AdsManager.UseRMBBuy(property.rmbID, (productID) =>
                 {
 
                     for (int i = 0; i < property.getList.Length; i++)
@@ -188,21 +187,21 @@ public class Model_GiftCell : MonoBehaviour {
             }
             else
             {
-                int value = 0;
-                int value2 = 0;
+                int column = 0;
+                int row = 0;
                 for (int i = 0; i < length; i++)
                 {
                     GetItemCellList list = property.getList[i];
                     Model_GiftDetailCell obj = GameObject.Instantiate<Model_GiftDetailCell>(this.detailCell);
                     obj.transform.SetParent(this.cellContainer);
                     obj.transform.localScale = new Vector3(0.8f, 0.8f, 1f);
-                    obj.transform.localPosition = new Vector3(-110 + value * 70, 30 - value2 * 60, 0f);
+                    obj.transform.localPosition = new Vector3(-110 + column * 70, 30 - row * 60, 0f);
                     obj.CheckType(list.type, list.num);
-                    value++;
-                    if (value >= 4)
+                    column++;
+                    if (column >= 4)
                     {
-                        value = 0;
-                        value2 = value2 + 1;
+                        column = 0;
+                        row = row + 1;
                     }
                 }
             }

@@ -52,8 +52,8 @@ public class Panel_AllClearReward : PanelCore
         else
         {
             lastSaveTime = DateTime.Parse(lastTimeStr);
-            var time1 = DateTime.Now - lastSaveTime;
-            if (time1.Days >= 1)
+            var elapsed = DateTime.Now - lastSaveTime;
+            if (elapsed.Days >= 1)
             {
                 getTimes = (int) Utils.VAULE_ALLCLEAR_MAXTIME;
             }
@@ -143,8 +143,8 @@ public class Panel_AllClearReward : PanelCore
         else
         {
             lastSaveTime = System.DateTime.Parse(lastTimeStr);
-            var time1 = System.DateTime.Now - lastSaveTime;
-            if (time1.Days >= 1)
+            var elapsed = System.DateTime.Now - lastSaveTime;
+            if (elapsed.Days >= 1)
             {
                 getTimes = (int) Utils.VAULE_ALLCLEAR_MAXTIME;
                 ObscuredPrefs.SetString(saveLastTimeID, System.DateTime.Now.ToString());

@@ -65,11 +65,11 @@ public class UnityToIOSManager : MonoBehaviour
         }
         var now = DateTime.UtcNow;
         var cha = now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-        var nowStr = Convert.ToInt64(cha.TotalSeconds);
-        if (nowStr - lastTime > 5)
+        var nowSeconds = Convert.ToInt64(cha.TotalSeconds);
+        if (nowSeconds - lastTime > 5)
         {
             showInterstitialAd();
-            lastTime = nowStr;
+            lastTime = nowSeconds;
         }
     }
 

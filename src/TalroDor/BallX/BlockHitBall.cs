@@ -173,9 +173,9 @@ namespace TalroDor.BallX
 
         private static AAB2 CreateAAB2(Vector3 rect, float size)
         {
-            Vector3 offsetV3 = new Vector3(rect.x - 0.5f * size, rect.y - 0.5f * size, 0);
-            Vector3 offsetV4 = new Vector3(rect.x + 0.5f * size, rect.y + 0.5f * size, 0);
-            return AAB2.CreateFromTwoPoints(offsetV3, offsetV4);
+            Vector3 minCorner = new Vector3(rect.x - 0.5f * size, rect.y - 0.5f * size, 0);
+            Vector3 maxCorner = new Vector3(rect.x + 0.5f * size, rect.y + 0.5f * size, 0);
+            return AAB2.CreateFromTwoPoints(minCorner, maxCorner);
         }
     }
 }

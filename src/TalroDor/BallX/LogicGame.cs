@@ -378,19 +378,17 @@ namespace TalroDor.BallX
             tryOn = ObscuredPrefs.GetInt(TRYON_TIMES_ID, 2);
 
             currentTime = System.DateTime.Now;
-            string him = ObscuredPrefs.GetString(TRYON_ID, string.Empty);
-            string[] hims = him.Split('-');
-            if (hims.Length < 3)
+            string savedDate = ObscuredPrefs.GetString(TRYON_ID, string.Empty);
+            string[] dateParts = savedDate.Split('-');
+            if (dateParts.Length < 3)
             {
                 tryOn = 2;
                 SaveDate();
             }
             else
             {
-                DateTime savedTime = new DateTime(int.Parse(hims[0]), int.Parse(hims[1]), int.Parse(hims[2]));
-                TimeSpan dcts = currentTime - savedTime;
-                double days = dcts.TotalDays;
-                if (days >= 1)
+                DateTime savedTime = new DateTime(int.Parse(dateParts[0]), int.Parse(dateParts[1]), int.Parse(dateParts[2]));
+                if ((currentTime - savedTime).TotalDays >= 1)
                 {
                     tryOn = 2;
                     SaveDate();

@@ -131,11 +131,11 @@ namespace TalroDor.BallX
 
 		public void InitBallType ()
 		{
-			int type = Utils.currentBallType;
+			int ballType = Utils.currentBallType;
 			Color ballColor = ColorManager.instance.ballColor;
 			for(int i=0; i< _ballList.Length; i++)
 			{
-				if(i == type)
+				if(i == ballType)
 				{
 					_ballList[i].gameObject.SetActive(true);
 					_ballList[i].color = ballColor;

@@ -104,13 +104,13 @@ namespace TalroDor.BallX
             System.Random rd = new System.Random(Guid.NewGuid().GetHashCode());
             _ballLoc = rd.Next(minColumn, maxColumn + 1);
             loc.Remove(_ballLoc);
-            List<int> _loc = new List<int>();
+            List<int> shuffled = new List<int>();
             foreach (int item in loc)
             {
-                _loc.Insert(rd.Next(_loc.Count + 1), item);
+                shuffled.Insert(rd.Next(shuffled.Count + 1), item);
             }
-            loc = _loc;
-            _loc = null;
+            loc = shuffled;
+            shuffled = null;
 
             _diamondLoc = -1;
             if (_lastTurn % 20 == 0)

@@ -167,15 +167,15 @@ namespace TalroDor.BallX
 
             ItemDict[type] += changeNum;
 
-            int index = ItemDict.Count;
-            int length = 0;
+            int count = ItemDict.Count;
+            int written = 0;
             string result = string.Empty;
             foreach (KeyValuePair<ItemType, ObscuredInt> item in ItemDict)
             {
                 result += ((int)item.Key) + "|" + item.Value;
 
-                length++;
-                if (length < index)
+                written++;
+                if (written < count)
                     result += "@";
             }
 
