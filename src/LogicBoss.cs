@@ -336,9 +336,9 @@ public class LogicBoss : MonoBehaviour
 
     private Model_CellCore CheckLocationList(int difficult)
     {
-        List<Model_CellCore> map3 = new List<Model_CellCore>();
-        List<Model_CellCore> map1 = new List<Model_CellCore>();
-        List<Model_CellCore> map2;
+        List<Model_CellCore> addBallCells = new List<Model_CellCore>();
+        List<Model_CellCore> brickCells = new List<Model_CellCore>();
+        List<Model_CellCore> columnCells;
         Model_CellCore core;
         int i, j, k;
         List<Model_CellCore>[] mMaps = grid.mMap;
@@ -346,55 +346,55 @@ public class LogicBoss : MonoBehaviour
         float currentY = normalBoss;
         for (i = 0; i < mMaps.Length; i++)
         {
-            map2 = mMaps[i];
-            for (k = map2.Count, j = 0; j < k; j++)
+            columnCells = mMaps[i];
+            for (k = columnCells.Count, j = 0; j < k; j++)
             {
                 core = mMaps[i][j];
                 if (core != null)
                 {
                     if (core.type == HitType.addBall)
                     {
-                        map3.Add(core);
+                        addBallCells.Add(core);
                     }
                     else if (core.type == HitType.none)
                     {
-                        map1.Add(core);
+                        brickCells.Add(core);
                     }
                 }
             }
         }
         Model_CellCore one = null;
 
-        List<Model_CellCore> map3Remove = new List<Model_CellCore>();
-        if (map3.Count > 0)
+        List<Model_CellCore> shuffledAddBallCells = new List<Model_CellCore>();
+        if (addBallCells.Count > 0)
         {
-            for (int range = map3.Count; range >= 1; range--)
+            for (int range = addBallCells.Count; range >= 1; range--)
             {
-                one = map3[RandomRange(0, range)];
-                map3Remove.Add(one);
-                map3.Remove(one);
+                one = addBallCells[RandomRange(0, range)];
+                shuffledAddBallCells.Add(one);
+                addBallCells.Remove(one);
             }
-            map3 = map3Remove;
+            addBallCells = shuffledAddBallCells;
         }
 
-        List<Model_CellCore> map1Remove = new List<Model_CellCore>();
-        if (map1.Count > 0)
+        List<Model_CellCore> shuffledBrickCells = new List<Model_CellCore>();
+        if (brickCells.Count > 0)
         {
-            for (int range = map1.Count; range >= 1; range--)
+            for (int range = brickCells.Count; range >= 1; range--)
             {
-                one = map1[Random.Range(0, range)];
-                map1Remove.Add(one);
-                map1.Remove(one);
+                one = brickCells[Random.Range(0, range)];
+                shuffledBrickCells.Add(one);
+                brickCells.Remove(one);
             }
-            map1 = map1Remove;
+            brickCells = shuffledBrickCells;
         }
 
         Model_CellCore hit = null;
-        if (map1.Count > 0)
+        if (brickCells.Count > 0)
         {
-            for (int i1 = map1.Count - 1; i1 >= 0; i1--)
+            for (int i1 = brickCells.Count - 1; i1 >= 0; i1--)
             {
-                hit = map1[i1];
+                hit = brickCells[i1];
                 if (!checkMap.Contains(hit))
                 {
                     break;
