@@ -394,14 +394,14 @@ public class LogicBoss : MonoBehaviour
         {
             for (int i1 = brickCells.Count - 1; i1 >= 0; i1--)
             {
-                hit = brickCells[i1];
-                if (!checkMap.Contains(hit))
+                if (!checkMap.Contains(brickCells[i1]))
                 {
+                    hit = brickCells[i1];
                     break;
                 }
             }
         }
-        if (hit != null && !checkMap.Contains(hit))
+        if (hit != null)
         {
             return hit;
         }
