@@ -110,7 +110,6 @@ namespace TalroDor.BallX
                 shuffled.Insert(rd.Next(shuffled.Count + 1), item);
             }
             loc = shuffled;
-            shuffled = null;
 
             _diamondLoc = -1;
             if (_lastTurn % 20 == 0)
